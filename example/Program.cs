@@ -1,5 +1,6 @@
 // The host's part, where Unity would load scene 0: builds its objects, runs frames with typed touches and draws the board as text.
 using System;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -86,19 +87,11 @@ public static class Program
     public static string Draw()
     {
         var game = UnityEngine.Object.FindObjectOfType<GameManager>();
+        var rays = new[] { game.upRayObject, game.down, game.left, game.right }.Select(g => g.GetComponent<LineRenderer>()).Where(l => l.enabled).ToArray();
         var cells = new char[15, 10];
         for (int r = 0; r < 15; r++)
             for (int c = 0; c < 10; c++)
-            {
-                cells[r, c] = '.';
-                foreach (var g in new[] { game.upRayObject, game.down, game.left, game.right })
-                {
-                    var ray = g.GetComponent<LineRenderer>();
-                    Vector3 a = ray.GetPosition(0), b = ray.GetPosition(1);
-                    if (ray.enabled && Between(c * 1.08f, a.x, b.x) && Between(r * 1.08f, a.y, b.y))
-                        cells[r, c] = '+';
-                }
-            }
+                cells[r, c] = rays.Any(l => Between(c * 1.08f, l.GetPosition(0).x, l.GetPosition(1).x) && Between(r * 1.08f, l.GetPosition(0).y, l.GetPosition(1).y)) ? '+' : '.';
         foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>())
         {
             int c = (int)Math.Round(sprite.transform.position.x / 1.08f), r = (int)Math.Round(sprite.transform.position.y / 1.08f);

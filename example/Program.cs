@@ -17,9 +17,7 @@ public static class Program
             Screen.width = int.Parse(args[0]);
             Screen.height = int.Parse(args[1]);
         }
-        SceneManager.scenes[0] = BuildScene0;
-        SceneManager.LoadScene(0);
-        PlayerLoop.Frame();
+        Start();
         Console.WriteLine(Draw());
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -39,6 +37,14 @@ public static class Program
             }
             Console.WriteLine(Draw());
         }
+    }
+
+    // registers scene 0 and plays its first frame
+    public static void Start()
+    {
+        SceneManager.scenes[0] = BuildScene0;
+        SceneManager.LoadScene(0);
+        PlayerLoop.Frame();
     }
 
     // scene 0 as its objects stand in the editor

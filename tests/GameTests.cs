@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class GameTests
@@ -13,9 +12,7 @@ public class GameTests
     {
         Screen.width = width;
         Screen.height = height;
-        SceneManager.scenes[0] = Program.BuildScene0;
-        SceneManager.LoadScene(0);
-        PlayerLoop.Frame();
+        Program.Start();
         return Object.FindObjectOfType<GameManager>();
     }
 

@@ -92,11 +92,22 @@ public class GameTests
     [Fact]
     public void IdleBoardGetsAChestAfterSixtyFrames()
     {
-        Load();
+        var game = Load();
         Frames(59);
         Assert.Equal(100, Chests().Length);
         Frames(1);
         Assert.Equal(101, Chests().Length);
+        // a chest tapped while a gone pair is still counted, then the board fills to the last cell, at 0
+        Board(game, "a.abbbbbbb");
+        Tap(1, 0);
+        Release();
+        Tap(3, 0);
+        Board(game, new[] { ".bbbbbbbbb" }.Concat(Enumerable.Repeat("bbbbbbbbbb", 14)).ToArray());
+        Frames(60);
+        Assert.Equal(150, Chests().Length);
+        Tap(0, 1);
+        Frames(1);
+        Assert.Equal("0", game.combo.text);
     }
 
     [Fact]

@@ -307,6 +307,10 @@ public class GameManager : MonoBehaviour
     }
    void GenChest()
     {
+        if (emty.Length == 0)
+        {
+            return;
+        }
         int rr = Random.Range(0, emty.Length);
         cx = emty[rr] % 10;
         cy = emty[rr] / 10;
@@ -316,6 +320,7 @@ public class GameManager : MonoBehaviour
     {
         count = 150 - num.Count;
         emty = new int[count];
+        c = 0;
         for (int i = 0; i < 150; i++)
         {
             cy = i / 10;

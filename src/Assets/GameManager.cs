@@ -32,7 +32,7 @@ public class GameManager : MonoBehaviour
     int y;
     int cx;
     int cy;
-    int[] emty;
+    int[] empty;
     int count;
     int t;
     int c;
@@ -307,19 +307,19 @@ public class GameManager : MonoBehaviour
     }
    void GenChest()
     {
-        if (emty.Length == 0)
+        if (empty.Length == 0)
         {
             return;
         }
-        int rr = Random.Range(0, emty.Length);
-        cx = emty[rr] % 10;
-        cy = emty[rr] / 10;
+        int rnd = Random.Range(0, empty.Length);
+        cx = empty[rnd] % 10;
+        cy = empty[rnd] / 10;
         num.Add(Instantiate(chest, new Vector2(cx * offset, cy * offset), Quaternion.identity));
     }
     void scan()
     {
         count = 150 - num.Count;
-        emty = new int[count];
+        empty = new int[count];
         c = 0;
         for (int i = 0; i < 150; i++)
         {
@@ -327,7 +327,7 @@ public class GameManager : MonoBehaviour
             cx = i % 10;
             if (Physics2D.OverlapCircle(new Vector2(cx * offset, cy * offset), 0.3f,chestLayer) == false)
             {
-                emty[c] = i;
+                empty[c] = i;
                 c++;
             }
             if (c > count - 1)

@@ -79,8 +79,8 @@ public class GameManager : MonoBehaviour
             GenChest();
             t = 0;
         }
-        otk();
-        mak();
+        MatchLastPair();
+        ComboBonus();
         win();
     }
     void Gen()
@@ -379,7 +379,7 @@ public class GameManager : MonoBehaviour
             SceneManager.LoadScene(0);
         }
     }
-    void otk()
+    void MatchLastPair()
     {
         if (num.Count==2)
         {
@@ -397,7 +397,7 @@ public class GameManager : MonoBehaviour
             magicCount = 0;
         }
     }
-    void mak()
+    void ComboBonus()
     {
         combo.text = magicCount.ToString();
         if (f> num.Count-1)

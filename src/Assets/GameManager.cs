@@ -40,11 +40,11 @@ public class GameManager : MonoBehaviour
     Vector3 m;
     public LayerMask chestLayer;
     int delay;
-    int what;
+    int colorIndex;
     int restart;
     int magicCount;
-    int f;
-    int d;
+    int paintIndex;
+    int destroyIndex;
     // Start is called before the first frame update
     void Start()
     {
@@ -363,12 +363,12 @@ public class GameManager : MonoBehaviour
         {
             for (int i = 0; i < 150; i++)
             {
-                num[i].GetComponent<SpriteRenderer>().color = Colors[what];
+                num[i].GetComponent<SpriteRenderer>().color = Colors[colorIndex];
             }
-            what++;
-            if (what > Colors.Length-1)
+            colorIndex++;
+            if (colorIndex > Colors.Length-1)
             {
-                what = 0;
+                colorIndex = 0;
             }
             delay = 0;
             restart++;
@@ -400,23 +400,23 @@ public class GameManager : MonoBehaviour
     void ComboBonus()
     {
         combo.text = magicCount.ToString();
-        if (f> num.Count-1)
+        if (paintIndex> num.Count-1)
         {
             t = 0;
             magicCount = 0;
             delay++;
             if (delay > 1)
             {
-                d++;
+                destroyIndex++;
                 delay = 0;
             }
-            if (d< num.Count)
+            if (destroyIndex< num.Count)
             {
-                Destroy(num[d]);
+                Destroy(num[destroyIndex]);
             }
             else
             {
-                d = 0;
+                destroyIndex = 0;
             }
         }
         if (magicCount > 8)
@@ -425,12 +425,12 @@ public class GameManager : MonoBehaviour
             delay++;
             if (delay > 1)
             {
-                f++;
+                paintIndex++;
                 delay = 0;
             }
-            if (f < num.Count)
+            if (paintIndex < num.Count)
             {
-                num[f].GetComponent<SpriteRenderer>().color = upc;
+                num[paintIndex].GetComponent<SpriteRenderer>().color = upc;
             }
            
         }
